@@ -1,0 +1,9 @@
+namespace Gallera.Licence
+{
+    public static class GxProducts
+    {
+        public const string PdfProductId = "pdf";
+
+        public const string TsaProductId = "tsa"; 
+    }
+}

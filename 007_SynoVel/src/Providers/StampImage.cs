@@ -1,0 +1,69 @@
+using System;
+using System.Drawing;
+using System.IO;
+
+namespace SynoVel.Providers
+{
+	[Serializable]
+	[System.Runtime.InteropServices.ComVisible(false)]
+	public class StampImage
+	{
+		[NonSerialized]
+		private Bitmap _bitmap;
+
+		[NonSerialized]
+		private Image _image;
+
+		public byte[] Bytes { get; private set; }
+
+		public StampImage(byte[] bytes)
+		{
+			Bytes = bytes;
+		}
+
+		public Bitmap ToBitmap()
+		{
+			if (_bitmap != null)
+			{
+				return _bitmap;
+			}
+			if (Bytes == null)
+			{
+				return null;
+			}
+			var ms = new MemoryStream(Bytes);
+			try
+			{
+				return _bitmap = new Bitmap(ms);
+			}
+			finally
+			{
+				if (ms != null)
+					ms.Dispose();
+			}
+			
+		}
+
+		public Image ToImage()
+		{
+			if (_image != null)
+			{
+				return _image;
+			}
+			if (Bytes == null)
+			{
+				return null;
+			}
+			var ms = new MemoryStream(Bytes);
+			try
+			{
+				return _image = Image.FromStream(ms);
+			}
+			finally
+			{
+				if (ms != null)
+					ms.Dispose();
+			}
+		}
+	}
+}
