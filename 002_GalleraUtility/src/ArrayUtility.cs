@@ -24,7 +24,7 @@ namespace Gallera.Utility
         /// <summary>
         /// Uppercase, two digits per byte: {0x0A, 0xFF} gives "0AFF".
         /// </summary>
-        public static string ToHex(byte[] bytes)
+        public static string ToHex(this byte[] bytes)
         {
             StringBuilder sb = new StringBuilder(bytes.Length * 2);
 
@@ -36,7 +36,7 @@ namespace Gallera.Utility
             return sb.ToString();
         }
 
-        public static string ToHexForKeyId(byte[] bytes)
+        public static string ToHexForKeyId(this byte[] bytes)
         {
             return System.Text.Encoding.ASCII.GetString(bytes);
         }

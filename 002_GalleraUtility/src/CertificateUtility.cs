@@ -227,7 +227,7 @@ namespace Gallera.Utility
         /// its own key. The returned certificate carries only the public key. A subjectName that
         /// contains commas or '=' is parsed as further name parts.
         /// </summary>
-        public static X509Certificate GenerateCertificate(string subjectName)
+        public static System.Security.Cryptography.X509Certificates.X509Certificate GenerateCertificate(string subjectName)
         {
             RsaKeyPairGenerator kpg = new RsaKeyPairGenerator();
             kpg.Init(new KeyGenerationParameters(new SecureRandom(new CryptoApiRandomGenerator()), 1024)); // 1K

@@ -1,0 +1,10 @@
+using System;
+using KeyRegStaticLibrary;
+
+namespace UKeyInfo
+{
+	[Serializable]
+	public class UserInfo : StaticCertInfo
+	{
+	}
+}
