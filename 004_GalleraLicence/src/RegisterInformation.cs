@@ -6,11 +6,21 @@ using System.Windows.Forms;
 
 namespace Gallera.Licence
 {
-	internal class RegisterInformation
+	public class RegisterInformation
 	{
 		public RegisterInformation()
 		{
 		}
+
+		public string SerialNumber { get; set; }
+		public string UserId { get; set; }
+		public string UserName { get; set; }
+		public string Company { get; set; }
+		public string Position { get; set; }
+		public string Direction { get; set; }
+		public string ExtraInfo { get; set; }
+		public byte[] Certificate { get; set; }
+		public string[] SupportedProducts { get; set; }
 	}
 
 	internal class RegisterInformationBinder : SerializationBinder
