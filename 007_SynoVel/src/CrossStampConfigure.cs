@@ -2,7 +2,7 @@ namespace SynoVel
 {
 	public class CrossStampConfigure : ICrossStampConfigure
 	{
-		public CrossSignMode Mode
+		public Helper.ImageCutMode Mode
 		{
 			get { return Config.Mode;}
 			set { Config.Mode = value;}

@@ -174,7 +174,7 @@ namespace SynoVel
 		/// </summary>
 		public SignatureType Type
 		{
-			get { return Stamp != null ? SignatureType.Stamp : SignatureType.Signature; }
+			get { return Stamp != null ? SignatureType.NormalSignature : SignatureType.ExportSignature; }
 		}
 
 		public bool HasChild()

@@ -118,8 +118,15 @@ namespace SynoVel
         /// <returns>指定信息。</returns>
         public string GetCertInfo(long infoType, string oid)
         {
+            return GetCertInfo(Certificate, infoType, oid);
+        }
+
+        /// <summary>
+        /// The codes of GetCertInfo, on any certificate (GxTsa reads its authority's this way).
+        /// </summary>
+        internal static string GetCertInfo(X509Certificate2 cert, long infoType, string oid)
+        {
             // Code 4 and unlisted codes return an empty string. Dates use the yyyy-MM-dd pattern.
-            X509Certificate2 cert = Certificate;
             switch (infoType)
             {
                 case 0:
@@ -136,7 +143,7 @@ namespace SynoVel
                     return cert.NotAfter.ToString("yyyy-MM-dd");
                 case 7:
                     // An unknown oid or a failed lookup gives an empty string.
-                    byte[] bytes = GetCertExtension(oid);
+                    byte[] bytes = GetCertExtension(cert, oid);
                     if (bytes != null)
                     {
                         return ArrayUtility.ToString(bytes);
@@ -154,9 +161,13 @@ namespace SynoVel
         /// <returns>指定信息。</returns>
         public byte[] GetCertExtension(string oid)
         {
+            return GetCertExtension(Certificate, oid);
+        }
+
+        private static byte[] GetCertExtension(X509Certificate2 cert, string oid)
+        {
             // Any exception during the lookup is treated like a missing extension and returns
             // null.
-            X509Certificate2 cert = Certificate;
             try
             {
                 var ext = cert.Extensions[oid];

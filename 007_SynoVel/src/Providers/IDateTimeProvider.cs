@@ -14,7 +14,7 @@ namespace SynoVel.Providers
         /// <summary>
         /// Receives the signer so the time can be fetched while signing.
         /// </summary>
-        Error Load(IPdfSigner pdfSigner);
+        Error Load(ISigner pdfSigner);
         /// <summary>
         /// Two overloads check a timestamp against either a file path or an open stream.
         /// </summary>
