@@ -1,12 +1,12 @@
 // Stand-in for PDFTron's PDFNet SDK (pdftron.SDF.Obj and SDFDoc), which no registry here serves. It
 // is not PDFNet: it holds only what the project calls, handed on to PDFsharp.
-using System.Linq;
 using PdfSharp.Pdf;
 
 namespace pdftron.SDF
 {
     /// <summary>
-    /// A PDF object: a dictionary whose entries are found, put and erased by key, or a string.
+    /// A PDF object: a dictionary whose entries are found, put and erased by key, or the bytes put
+    /// under such a key.
     /// </summary>
     public class Obj
     {
@@ -22,16 +22,16 @@ namespace pdftron.SDF
         /// </summary>
         public Obj FindObj(string key)
         {
-            PdfItem item = ((PdfDictionary)_item).Elements["/" + key];
+            PdfObject item = ((PdfDictionary)_item).Elements.GetObject("/" + key);
             return item != null ? new Obj(item) : null;
         }
 
         /// <summary>
-        /// The bytes of a string object.
+        /// The bytes put by PutString.
         /// </summary>
         public byte[] GetBuffer()
         {
-            return ((PdfString)_item).Value.Select(c => (byte)c).ToArray();
+            return ((PdfDictionary)_item).Stream.UnfilteredValue;
         }
 
         public void Erase(string key)
@@ -40,11 +40,17 @@ namespace pdftron.SDF
         }
 
         /// <summary>
-        /// Puts the bytes under key as a string object, one character per byte.
+        /// Puts the bytes under key. They are kept in a stream object, which PDFsharp writes and
+        /// reads back byte for byte (a string object would be read back as text where the bytes
+        /// begin like UTF-16).
         /// </summary>
         public void PutString(string key, byte[] value)
         {
-            ((PdfDictionary)_item).Elements["/" + key] = new PdfString(new string(value.Select(b => (char)b).ToArray()), PdfStringEncoding.RawEncoding);
+            var dictionary = (PdfDictionary)_item;
+            var holder = new PdfDictionary(dictionary.Owner);
+            holder.CreateStream(value);
+            dictionary.Owner.Internals.AddObject(holder);
+            dictionary.Elements.SetReference("/" + key, holder);
         }
     }
 
