@@ -12,9 +12,13 @@
 #include <stdlib.h>
 #include <string.h>
 #include <sys/stat.h>
+#include <openssl/core_names.h>
+#include <openssl/ec.h>
 #include <openssl/evp.h>
+#include <openssl/obj_mac.h>
 #include <openssl/pem.h>
 #include <openssl/rsa.h>
+#include <openssl/x509.h>
 
 #define MAX_RETRIES 6
 #define MAX_KEYS 8
@@ -309,6 +313,148 @@ int ComputeRSASignature(void *handle, char *containerName, const unsigned char *
         return fail(4009, "signing failed");
     *sigLen = (unsigned int)len;
     return 1;
+}
+
+/* SM2 and SM3, with the default user ID. Signatures are the raw 64 bytes r||s. */
+static const char SM2_ID[] = "1234567812345678";
+static EVP_MD_CTX *sm3_stream;
+
+static EVP_PKEY *certificate_key(const unsigned char *cert, int certLen)
+{
+    const unsigned char *p = cert;
+    X509 *x509 = d2i_X509(NULL, &p, certLen);
+    EVP_PKEY *key = x509 != NULL ? X509_get_pubkey(x509) : NULL;
+    X509_free(x509);
+    return key;
+}
+
+static int digest_number(EVP_MD_CTX *md, const BIGNUM *number)
+{
+    unsigned char buf[32];
+    return BN_bn2binpad(number, buf, 32) == 32 && EVP_DigestUpdate(md, buf, 32);
+}
+
+/* Z = SM3(ENTL || ID || a || b || xG || yG || xA || yA) of the certificate's public key. */
+static int compute_z(const unsigned char *cert, int certLen, unsigned char *z)
+{
+    unsigned char entl[2] = { 0, (sizeof SM2_ID - 1) * 8 };
+    EVP_PKEY *key = certificate_key(cert, certLen);
+    EC_GROUP *group = EC_GROUP_new_by_curve_name(NID_sm2);
+    EVP_MD_CTX *md = EVP_MD_CTX_new();
+    BIGNUM *p = BN_new(), *a = BN_new(), *b = BN_new(), *xG = BN_new(), *yG = BN_new(), *xA = NULL, *yA = NULL;
+    int ok = key != NULL && group != NULL && md != NULL
+        && EC_GROUP_get_curve(group, p, a, b, NULL)
+        && EC_POINT_get_affine_coordinates(group, EC_GROUP_get0_generator(group), xG, yG, NULL)
+        && EVP_PKEY_get_bn_param(key, OSSL_PKEY_PARAM_EC_PUB_X, &xA)
+        && EVP_PKEY_get_bn_param(key, OSSL_PKEY_PARAM_EC_PUB_Y, &yA)
+        && EVP_DigestInit_ex(md, EVP_sm3(), NULL)
+        && EVP_DigestUpdate(md, entl, 2) && EVP_DigestUpdate(md, SM2_ID, sizeof SM2_ID - 1)
+        && digest_number(md, a) && digest_number(md, b) && digest_number(md, xG) && digest_number(md, yG)
+        && digest_number(md, xA) && digest_number(md, yA)
+        && EVP_DigestFinal_ex(md, z, NULL);
+    BN_free(p); BN_free(a); BN_free(b); BN_free(xG); BN_free(yG); BN_free(xA); BN_free(yA);
+    EVP_MD_CTX_free(md);
+    EC_GROUP_free(group);
+    EVP_PKEY_free(key);
+    return ok;
+}
+
+/* SM3(Z || data). */
+static int sm3_with_z(const unsigned char *cert, int certLen, const unsigned char *data, int dataLen, unsigned char *hash)
+{
+    unsigned char z[32];
+    EVP_MD_CTX *md = EVP_MD_CTX_new();
+    int ok = md != NULL && compute_z(cert, certLen, z)
+        && EVP_DigestInit_ex(md, EVP_sm3(), NULL) && EVP_DigestUpdate(md, z, 32)
+        && EVP_DigestUpdate(md, data, dataLen) && EVP_DigestFinal_ex(md, hash, NULL);
+    EVP_MD_CTX_free(md);
+    return ok;
+}
+
+int ComputeSM3_Z(const unsigned char *cert, int certLen, unsigned char *hash)
+{
+    return compute_z(cert, certLen, hash) ? 1 : -1;
+}
+
+int ComputeSM3(const unsigned char *cert, int certLen, const unsigned char *data, int dataLen, unsigned char *hash)
+{
+    return sm3_with_z(cert, certLen, data, dataLen, hash) ? 1 : -1;
+}
+
+void SM3_Start(void)
+{
+    if (sm3_stream == NULL)
+        sm3_stream = EVP_MD_CTX_new();
+    EVP_DigestInit_ex(sm3_stream, EVP_sm3(), NULL);
+}
+
+void SM3_Update(const unsigned char *input, int length)
+{
+    EVP_DigestUpdate(sm3_stream, input, length);
+}
+
+void SM3_Finish(unsigned char *hash)
+{
+    EVP_DigestFinal_ex(sm3_stream, hash, NULL);
+}
+
+/* Signs a 32-byte digest with the key's SM2 private key. Needs the PIN. */
+int ComputeSM2Signature(void *handle, char *containerName, const unsigned char *hash, unsigned char *signature, unsigned int *sigLen)
+{
+    Card *card = handle;
+    EVP_PKEY *key;
+    EVP_PKEY_CTX *ctx;
+    ECDSA_SIG *sig = NULL;
+    unsigned char der[128];
+    const unsigned char *p = der;
+    size_t derLen = sizeof der;
+    int ok;
+    if (card == NULL || !card->verified)
+        return fail(4007, "PIN not verified");
+    key = private_key(card);
+    if (key == NULL || *sigLen < 64) {
+        EVP_PKEY_free(key);
+        return fail(4008, "no private key");
+    }
+    ctx = EVP_PKEY_CTX_new(key, NULL);
+    ok = ctx != NULL && EVP_PKEY_is_a(key, "SM2") && EVP_PKEY_sign_init(ctx) > 0
+        && EVP_PKEY_sign(ctx, der, &derLen, hash, 32) > 0
+        && (sig = d2i_ECDSA_SIG(NULL, &p, (long)derLen)) != NULL
+        && BN_bn2binpad(ECDSA_SIG_get0_r(sig), signature, 32) == 32
+        && BN_bn2binpad(ECDSA_SIG_get0_s(sig), signature + 32, 32) == 32;
+    ECDSA_SIG_free(sig);
+    EVP_PKEY_CTX_free(ctx);
+    EVP_PKEY_free(key);
+    if (!ok)
+        return fail(4009, "signing failed");
+    *sigLen = 64;
+    return 1;
+}
+
+/* 1 when the signature on the digest is good. */
+int VerifySM2SigWithSM3(const unsigned char *signature, const unsigned char *hash, const unsigned char *cert, int certLen)
+{
+    EVP_PKEY *key = certificate_key(cert, certLen);
+    EVP_PKEY_CTX *ctx = key != NULL ? EVP_PKEY_CTX_new(key, NULL) : NULL;
+    ECDSA_SIG *sig = ECDSA_SIG_new();
+    unsigned char *der = NULL;
+    int derLen = -1, ok;
+    if (sig != NULL && ECDSA_SIG_set0(sig, BN_bin2bn(signature, 32, NULL), BN_bin2bn(signature + 32, 32, NULL)))
+        derLen = i2d_ECDSA_SIG(sig, &der);
+    ok = ctx != NULL && derLen > 0 && EVP_PKEY_is_a(key, "SM2") && EVP_PKEY_verify_init(ctx) > 0
+        && EVP_PKEY_verify(ctx, der, derLen, hash, 32) == 1;
+    OPENSSL_free(der);
+    ECDSA_SIG_free(sig);
+    EVP_PKEY_CTX_free(ctx);
+    EVP_PKEY_free(key);
+    return ok ? 1 : 0;
+}
+
+/* 1 when the signature on SM3(Z || data) is good. */
+int VerifySM2Signature(const unsigned char *signature, const unsigned char *data, int dataLen, const unsigned char *cert, int certLen)
+{
+    unsigned char hash[32];
+    return sm3_with_z(cert, certLen, data, dataLen, hash) && VerifySM2SigWithSM3(signature, hash, cert, certLen);
 }
 
 /* No Haitai reader is attached. */

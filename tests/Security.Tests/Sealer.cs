@@ -17,6 +17,7 @@ namespace Security.Tests
     {
         public Sealer(string options = "--register")
         {
+            RegisterSm2Oid();
             Key = new KeyFolder(options);
             using (var ukey = new Ukey(false))
             {
@@ -52,5 +53,17 @@ namespace Security.Tests
         }
 
         public void Dispose() => Key.Dispose();
+
+        /// <summary>
+        /// Mono's X509Certificate2.SignatureAlgorithm throws for an OID that its own table lacks,
+        /// where .NET Framework returns it: SM2-with-SM3's is added to that table.
+        /// </summary>
+        private static void RegisterSm2Oid()
+        {
+            var lookup = typeof(System.Security.Cryptography.Oid).Assembly.GetType("Internal.Cryptography.OidLookup");
+            var names = (System.Collections.Concurrent.ConcurrentDictionary<string, string>)lookup
+                .GetField("s_lateBoundOidToFriendlyName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            names.TryAdd("1.2.156.10197.1.501", "SM2-with-SM3");
+        }
     }
 }

@@ -53,6 +53,26 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void Sm2SealVerifiesAgainstItsDocumentOnly()
+        {
+            using (var sealer = new Sealer("--register --sm2"))
+            {
+                var document = Sealer.Pdf();
+                var cert = sealer.Certificate.RawData;
+                var hash = new byte[32];
+                Assert.Equal(1, CardApi.ComputeSM3(cert, cert.Length, document, document.Length, hash));
+                var signature = Reload(PdfSignature.NewInstance(1, sealer.Certificate, hash, Sealer.Single(), sealer.UserInfo, Sealer.Local()));
+                Assert.True(signature.PdfSignature.VerifySelf());
+                signature.VerifyStream(new MemoryStream(document));
+                Assert.Equal(SignatureState.Valid, signature.Validation);
+
+                document[document.Length / 2] ^= 1;
+                signature.VerifyStream(new MemoryStream(document));
+                Assert.Equal(SignatureState.ContentModified, signature.Validation);
+            }
+        }
+
+        [Fact]
         public void SignatureViewShowsCertificateUserStampAndHost()
         {
             using (var sealer = new Sealer())
