@@ -84,6 +84,7 @@ namespace Security.Tests
                 Assert.Equal(cert.Issuer, signature.GetCertInfo(1, null));
                 Assert.Equal(cert.GetSerialNumberString(), signature.GetCertInfo(2, null));
                 Assert.Equal("3", signature.GetCertInfo(3, null));
+                Assert.Equal(cert.NotBefore.ToString("yyyy-MM-dd"), signature.GetCertInfo(5, null));
                 Assert.Equal(cert.NotAfter.ToString("yyyy-MM-dd"), signature.GetCertInfo(6, null));
                 Assert.Equal("", signature.GetCertInfo(7, "1.2.3.4"));
                 Assert.Equal("", signature.GetCertInfo(4, null));
