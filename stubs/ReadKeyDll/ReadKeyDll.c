@@ -206,18 +206,23 @@ int GetKeyContainerName(void *handle, char *containerName, unsigned int *len)
     return 1;
 }
 
-int ReadCertFromUKey(void *handle, char *containerName, unsigned char *cert, unsigned int *certLen)
+/* Copies a file of the key into buffer, which holds *size bytes; *size becomes the file's size. */
+static int copy_file(void *handle, const char *name, unsigned char *buffer, unsigned int *size)
 {
     long len;
-    unsigned char *der = handle ? read_all(((Card *)handle)->dir, "cert.der", &len) : NULL;
-    if (der == NULL || len > (long)*certLen) {
-        free(der);
-        return fail(4003, "no certificate");
+    unsigned char *content = handle ? read_all(((Card *)handle)->dir, name, &len) : NULL;
+    int ok = content != NULL && len <= (long)*size;
+    if (ok) {
+        memcpy(buffer, content, len);
+        *size = (unsigned int)len;
     }
-    memcpy(cert, der, len);
-    *certLen = (unsigned int)len;
-    free(der);
-    return 1;
+    free(content);
+    return ok;
+}
+
+int ReadCertFromUKey(void *handle, char *containerName, unsigned char *cert, unsigned int *certLen)
+{
+    return copy_file(handle, "cert.der", cert, certLen) ? 1 : fail(4003, "no certificate");
 }
 
 /* A wrong PIN counts the tries left down; none left locks the key. A right PIN resets them. */
@@ -259,16 +264,7 @@ int GetFileSizeFromUKey(void *handle, const char *fileName, unsigned int *dataLe
 
 int ReadFileFromUKey(void *handle, const char *fileName, unsigned char *data, unsigned int *dataLen)
 {
-    long len;
-    unsigned char *content = handle ? read_all(((Card *)handle)->dir, fileName, &len) : NULL;
-    if (content == NULL || len > (long)*dataLen) {
-        free(content);
-        return fail(4005, "no such file");
-    }
-    memcpy(data, content, len);
-    *dataLen = (unsigned int)len;
-    free(content);
-    return 1;
+    return copy_file(handle, fileName, data, dataLen) ? 1 : fail(4005, "no such file");
 }
 
 int WriteFileToUKey(void *handle, const char *fileName, const unsigned char *data, unsigned int dataLen)
