@@ -1,5 +1,6 @@
 // Stand-in for PDFTron's PDFNet SDK (pdftron.SDF.Obj and SDFDoc), which no registry here serves. It
 // is not PDFNet: it holds only what the project calls, handed on to PDFsharp.
+using System;
 using PdfSharp.Pdf;
 
 namespace pdftron.SDF
@@ -10,9 +11,13 @@ namespace pdftron.SDF
     /// </summary>
     public class Obj
     {
-        private readonly PdfItem _item;
+        private readonly Func<PdfItem> _item;
 
-        internal Obj(PdfItem item)
+        /// <summary>
+        /// item gives the object each time it is used: the catalog of a document saved and read back
+        /// is a new one.
+        /// </summary>
+        internal Obj(Func<PdfItem> item)
         {
             _item = item;
         }
@@ -22,8 +27,8 @@ namespace pdftron.SDF
         /// </summary>
         public Obj FindObj(string key)
         {
-            PdfObject item = ((PdfDictionary)_item).Elements.GetObject("/" + key);
-            return item != null ? new Obj(item) : null;
+            PdfObject item = ((PdfDictionary)_item()).Elements.GetObject("/" + key);
+            return item != null ? new Obj(() => item) : null;
         }
 
         /// <summary>
@@ -31,12 +36,12 @@ namespace pdftron.SDF
         /// </summary>
         public byte[] GetBuffer()
         {
-            return ((PdfDictionary)_item).Stream.UnfilteredValue;
+            return ((PdfDictionary)_item()).Stream.UnfilteredValue;
         }
 
         public void Erase(string key)
         {
-            ((PdfDictionary)_item).Elements.Remove("/" + key);
+            ((PdfDictionary)_item()).Elements.Remove("/" + key);
         }
 
         /// <summary>
@@ -46,7 +51,7 @@ namespace pdftron.SDF
         /// </summary>
         public void PutString(string key, byte[] value)
         {
-            var dictionary = (PdfDictionary)_item;
+            var dictionary = (PdfDictionary)_item();
             var holder = new PdfDictionary(dictionary.Owner);
             holder.CreateStream(value);
             dictionary.Owner.Internals.AddObject(holder);

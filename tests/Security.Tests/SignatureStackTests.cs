@@ -54,16 +54,18 @@ namespace Security.Tests
         {
             using (var sealer = new Sealer())
             {
-                var document = Sealer.Pdf();
                 var path = Path.GetTempFileName();
                 string tempFileName = null;
+                PDFDoc doc = null;
                 try
                 {
-                    using (var doc = new PDFDoc(new MemoryStream(document)))
+                    var stack = PdfSignatureStack.FromStream(new MemoryStream(Sealer.Pdf()), out Stream sealedContent, ref tempFileName, ref doc);
+                    using (doc)
+                    using (sealedContent)
                     {
-                        var stack = new PdfSignatureStack();
-                        stack.VerifyHashPush(sealer.Certificate, PdfSignature.ComputeHash(document), Sealer.Single(), sealer.UserInfo, Sealer.Local());
-                        stack.VerifyHashPush(sealer.Certificate, PdfSignature.ComputeHash(document), Sealer.Single(2), sealer.UserInfo, Sealer.Local());
+                        var hash = PdfSignature.ComputeHash(sealedContent);
+                        stack.VerifyHashPush(sealer.Certificate, hash, Sealer.Single(), sealer.UserInfo, Sealer.Local());
+                        stack.VerifyHashPush(sealer.Certificate, hash, Sealer.Single(2), sealer.UserInfo, Sealer.Local());
                         stack.SetDrawed(1, true);
                         stack.SetDrawed(2, false);
                         stack.WriteToFile(doc, path);
@@ -72,7 +74,7 @@ namespace Security.Tests
 
                     using (var file = File.OpenRead(path))
                     {
-                        var stack = PdfSignatureStack.FromStream(file, out Stream content, ref tempFileName);
+                        stack = PdfSignatureStack.FromStream(file, out Stream content, ref tempFileName);
                         using (content)
                         {
                             Assert.Equal(new[] { 1, 2 }, stack.Signatures.Select(s => s.Number));
@@ -82,6 +84,12 @@ namespace Security.Tests
                             content.Read(bytes, 0, bytes.Length);
                             Assert.DoesNotContain(PdfSignature.MagicString, Encoding.ASCII.GetString(bytes));
                             Assert.Equal(2, PdfSharp.Pdf.IO.PdfReader.Open(new MemoryStream(bytes)).PageCount);
+
+                            stack.VerifyAllByStream(content);
+                            Assert.All(stack.Signatures, s => Assert.Equal(SignatureValidation.Valid, s.Validation));
+                            bytes[bytes.Length / 2] ^= 1;
+                            stack.VerifyAllByStream(new MemoryStream(bytes));
+                            Assert.All(stack.Signatures, s => Assert.Equal(SignatureValidation.Invalid, s.Validation));
                         }
                     }
                 }
