@@ -4,7 +4,9 @@ namespace Gallera.Licence.Properties {
     
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
-    ///   No validation keys ship: both strings are empty, so Ukey.Validate refuses every key.
+    ///   No validation keys ship: both strings are empty, so Ukey.Validate refuses every key that
+    ///   holds an XML or V2 registration record; a key whose only record is an old V1 user record
+    ///   is not checked.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
