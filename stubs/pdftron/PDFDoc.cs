@@ -55,7 +55,7 @@ namespace pdftron.PDF
         }
 
         /// <summary>
-        /// The document's catalog, found anew on each call, so that it outlasts a save.
+        /// The document's catalog. The Obj looks it up on each use, so that it outlasts a save.
         /// </summary>
         public Obj GetRoot()
         {
