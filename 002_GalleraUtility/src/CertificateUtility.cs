@@ -123,13 +123,12 @@ namespace Gallera.Utility
         }
 
         /// <summary>
-        /// Format(true) puts each attribute on its own line. Splitting on spaces as well cuts any
-        /// value that contains a space, and only pieces of exactly one "name=value" are kept. A
-        /// repeated attribute keeps its last value.
+        /// Format(true) puts each attribute on its own line, and only lines of exactly one
+        /// "name=value" are kept. A repeated attribute keeps its last value.
         /// </summary>
         public static string ParseCertificateName(X500DistinguishedName name)
         {
-            string[] segments = name.Format(true).Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] segments = name.Format(true).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             Dictionary<string, string> segDict = new Dictionary<string, string>();
 
             foreach (string segment in segments)
@@ -230,7 +229,7 @@ namespace Gallera.Utility
         public static System.Security.Cryptography.X509Certificates.X509Certificate GenerateCertificate(string subjectName)
         {
             RsaKeyPairGenerator kpg = new RsaKeyPairGenerator();
-            kpg.Init(new KeyGenerationParameters(new SecureRandom(new CryptoApiRandomGenerator()), 1024)); // 1K
+            kpg.Init(new KeyGenerationParameters(new SecureRandom(new CryptoApiRandomGenerator()), 2048)); // 2K
             AsymmetricCipherKeyPair kp = kpg.GenerateKeyPair();
 
             X509V3CertificateGenerator gen = new X509V3CertificateGenerator();
@@ -246,7 +245,7 @@ namespace Gallera.Utility
             // Validity begins seven days back and ends 100 years ahead, so a verifier whose clock
             // runs up to a week behind still accepts it.
             gen.SetNotBefore(DateTime.Now.Subtract(new TimeSpan(7, 0, 0, 0)));
-            gen.SetSignatureAlgorithm(@"MD5WithRSA");
+            gen.SetSignatureAlgorithm(@"SHA256WithRSA");
             gen.SetPublicKey(kp.Public);
 
             // The authority key identifier points at the certificate itself (its own key, name and

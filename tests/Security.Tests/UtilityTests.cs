@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
@@ -33,6 +34,8 @@ namespace Security.Tests
             var cert = new X509Certificate2(CertificateUtility.GenerateCertificate("Tester"));
             Assert.Equal("CN=Tester", cert.Subject);
             Assert.Equal(cert.Subject, cert.Issuer);
+            Assert.Equal("sha256RSA", cert.SignatureAlgorithm.FriendlyName);
+            Assert.Equal(2048, cert.PublicKey.Key.KeySize);
 
             var pem = CertificateUtility.ToBase64String(cert);
             Assert.StartsWith("-----BEGIN CERTIFICATE-----", pem);
@@ -92,6 +95,13 @@ namespace Security.Tests
             Assert.True(form.Visible);
             var text = form.Controls.OfType<TextBox>().Single().Text;
             Assert.Matches(@"\[Debug\] \[[^\]]+\] - hello\r\n$", text);
+
+            form.Close();
+            Assert.False(form.Visible);
+            Assert.False(form.IsDisposed);
+            var exit = new FormClosingEventArgs(CloseReason.ApplicationExitCall, false);
+            typeof(Form).GetMethod("OnFormClosing", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { exit });
+            Assert.False(exit.Cancel);
         }
 
         [Fact]

@@ -47,11 +47,12 @@ namespace Gallera.Utility.Debug
         #endregion
 
         /// <summary>
-        /// Closing only hides the window, so the shared instance stays usable for later Init and
-        /// Log calls.
+        /// A user's close only hides the window, so the shared instance stays usable for later Init
+        /// and Log calls; an application exit or a system shutdown closes it.
         /// </summary>
         private void DebugDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (e.CloseReason != CloseReason.UserClosing) return;
             Hide();
             e.Cancel = true;
         }
