@@ -412,39 +412,11 @@ namespace SynoVel
             //如果是SM2
             if (Certificate.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
             {
+                int ret = CardApi.VerifySM2SigWithSM3(SignatureBytes, hashByte, Certificate.RawData, Certificate.RawData.Length);
+                if (ret == 1)
+                    return true;
 
-                //尝试连接硬件
-                if (CardApi.GetDllHmodule() != 0)
-                {
-                    return false;
-                }
-
-                StringBuilder devName = new StringBuilder(128);
-                int ret = CardApi.ListHW(devName);
-                IntPtr cardApp = System.IntPtr.Zero;
-                ret = CardApi.ConnectDevAndBeginTransaction(devName, ref cardApp);
-
-                byte[] certBytes = new byte[10 * MAX_SIGNATURE_LENTH];
-                uint certLen = 10 * MAX_SIGNATURE_LENTH;
-                StringBuilder containerName = new StringBuilder(MAX_SIGNATURE_LENTH);
-                ret = CardApi.ReadCertFromUKey(cardApp, containerName, certBytes, ref certLen);
-
-                uint licenseStatus = 0;
-                ret = CardApi.VerifyUserPincode(cardApp, Gallera.Licence.Ukey.lastUserPinCode, ref licenseStatus);
-
-                uint totalLength = 1024;
-                byte[] outputST = new byte[MAX_SIGNATURE_LENTH];
-                ret = CardApi.ComputeSM2Signature(cardApp, containerName, hashByte, outputST, ref totalLength);
-                ret = CardApi.DisconnectDevAndRelease(cardApp);
-
-                for (int i = 0; i < 64; i++)
-                {
-                    if (outputST[i] != SignatureBytes[i])
-                    {
-                        return false;
-                    }
-                }
-                return true;
+                return false;
             }
             else
             {
@@ -503,7 +475,7 @@ namespace SynoVel
             uint certLen = 10 * MAX_SIGNATURE_LENTH;
             StringBuilder containerName = new StringBuilder(MAX_SIGNATURE_LENTH);
             ret = CardApi.ReadCertFromUKey(cardApp, containerName, certBytes,ref certLen);
-            if (ret == 0) return false;
+            if (ret == 0) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
 
             uint totalLength = 1024;
             byte[] inputMM = new byte[MAX_SIGNATURE_LENTH];
@@ -522,7 +494,7 @@ namespace SynoVel
                 ret = CardApi.ComputeSM3(certificate.RawData, certificate.RawData.Length, thisByte, thisByte.Length, inputST);
 
 
-                if (ret == -1) return false;
+                if (ret == -1) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
                 ret = CardApi.ComputeSM2Signature(cardApp, containerName, inputST, inputMM, ref totalLength);
             }
             else
@@ -530,7 +502,7 @@ namespace SynoVel
 				inputST = ComputeHash(ToBytesWithoutSelfSignature());
 				ret = CardApi.ComputeRSASignature(cardApp, containerName, inputST, inputMM, ref totalLength);
             }
-            if (ret == 0) return false;
+            if (ret == 0) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
 
 
 			SelfSignatureBytes = new byte[totalLength];
@@ -580,11 +552,11 @@ namespace SynoVel
             StringBuilder containerName = new StringBuilder(MAX_SIGNATURE_LENTH);
 
             ret = CardApi.ReadCertFromUKey(cardApp, containerName, certBytes, ref certLen);
-            if (ret == 0) return false;
+            if (ret == 0) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
 
             uint licenseStatus = 0;
             ret = CardApi.VerifyUserPincode(cardApp, Gallera.Licence.Ukey.lastUserPinCode, ref licenseStatus);
-            if (ret == 0) return false;
+            if (ret == 0) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
 
             uint totalLength = 1024;
             byte[] inputST = new byte[MAX_SIGNATURE_LENTH];
@@ -596,7 +568,7 @@ namespace SynoVel
             {
                 ret = CardApi.ComputeRSASignature(cardApp, containerName, hashBytes, inputST, ref totalLength);
             }
-            if (ret == 0) return false;
+            if (ret == 0) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
 
             SignatureBytes = new byte[totalLength];
             for (int i = 0; i < totalLength; i++)

@@ -212,6 +212,7 @@ namespace SynoVel
         /// </summary>
         private void PushStream(Stream stream, out int contentLength)
         {
+            int earlierCount = _signatures.Count;
             stream.Seek(0, SeekOrigin.Begin);
             contentLength = (int)stream.Length;
 
@@ -257,8 +258,9 @@ namespace SynoVel
                 contentLength = contentLength - (20 + retrieveBytesLength);
             }
             // Records were collected last-first, and reversing restores the order in which they
-            // were written.
+            // were written. Records from an earlier call, now reversed at the end, are turned back.
             _signatures.Reverse();
+            _signatures.Reverse(_signatures.Count - earlierCount, earlierCount);
 
             // Each counter signature takes the number after the signature before it. This must run
             // after the reverse and before parents are looked up by number.
@@ -272,10 +274,11 @@ namespace SynoVel
                 preSignatureNumber = signature.Number;
             }
 
-            // A parent number with no matching signature leaves Parent null.
+            // A parent number with no matching signature leaves Parent null. A signature that
+            // already has its parent is not added to it again.
             foreach (PdfSignature signature in _signatures)
             {
-                if (signature.ParentSignatureNumber > 0)
+                if (signature.ParentSignatureNumber > 0 && signature.Parent == null)
                 {
                     signature.Parent = GetBySignatureNumber(signature.ParentSignatureNumber);
                     if (signature.Parent != null)
@@ -574,11 +577,13 @@ namespace SynoVel
         }
 
         /// <summary>
-        /// Writes one "number:t;" or "number:f;" per entry, for example "1:t;3:f;".
+        /// Writes one "number:t;" or "number:f;" per entry, for example "1:t;3:f;". A missing map
+        /// writes an empty string.
         /// </summary>
         private string FormatSignaturesDrawedString()
         {
             StringBuilder sb = new StringBuilder();
+            if (_signaturesDrawed == null) return sb.ToString();
             foreach (KeyValuePair<int, bool> pair in _signaturesDrawed)
             {
                 sb.Append(pair.Key + ":" + (pair.Value ? "t" : "f") + ";");

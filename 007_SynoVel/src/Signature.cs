@@ -245,8 +245,8 @@ namespace SynoVel
             {
                 if (RawTimestamp == null) return null;
 
-                // Parsed on first use and cached for later reads. Returns null when the record has
-                // no timestamp.
+                // Parsed on first use and cached for later reads until Load reads another record.
+                // Returns null when the record has no timestamp.
                 if (_tsa == null)
                 {
                     _tsa = new SynoVel.Tsa.GxTsa();
@@ -279,6 +279,7 @@ namespace SynoVel
             try
             {
                 PdfSignature = SynoVel.PdfSignature.FromBytes(bytes);
+                _tsa = null;
             }
             catch (Exception)
             {

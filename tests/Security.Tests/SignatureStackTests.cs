@@ -43,6 +43,7 @@ namespace Security.Tests
                 Assert.Same(stack.GetBySignatureNumber(1), stack.GetBySignatureNumber(5).Parent);
                 Assert.False(stack.GetBySignatureNumber(1).CanDelete());
                 Assert.Equal(6, stack.NextSignatureNumber());
+                Assert.Equal(new[] { 1, 2, 5 }, stack.Clone().Signatures.Select(s => s.Number));
 
                 Assert.Empty(PdfSignatureStack.FromStream(new MemoryStream(document), out contentLength).Signatures);
                 Assert.Equal(document.Length, contentLength);

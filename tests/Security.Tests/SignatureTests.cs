@@ -63,6 +63,8 @@ namespace Security.Tests
                 Assert.Equal(1, CardApi.ComputeSM3(cert, cert.Length, document, document.Length, hash));
                 var signature = Reload(PdfSignature.NewInstance(1, sealer.Certificate, hash, Sealer.Single(), sealer.UserInfo, Sealer.Local()));
                 Assert.True(signature.PdfSignature.VerifySelf());
+                Assert.True(signature.PdfSignature.VerifyHashBytes(hash));
+                Assert.False(signature.PdfSignature.VerifyHashBytes(new byte[32]));
                 signature.VerifyStream(new MemoryStream(document));
                 Assert.Equal(SignatureState.Valid, signature.Validation);
 
@@ -165,6 +167,10 @@ namespace Security.Tests
                     Assert.Equal(Error.Ok, tsa.Verify(file));
                     Assert.Equal(Error.Unknown, tsa.Verify(other));
                     Assert.NotEmpty(tsa.LastErrorDetail);
+
+                    seal.Timestamp = TimestampToken(other, out _);
+                    Assert.Equal(Error.Ok, signature.Load(seal.Sig.Save()));
+                    Assert.Equal(PdfSignature.ComputeHash(File.ReadAllBytes(other)).ToHex(), signature.Tsa.Hash);
                 }
                 var broken = new SynoVel.Tsa.GxTsa();
                 Assert.Equal(Error.Unknown, broken.Load(Encoding.ASCII.GetBytes("no token")));

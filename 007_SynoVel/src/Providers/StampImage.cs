@@ -31,17 +31,9 @@ namespace SynoVel.Providers
 			{
 				return null;
 			}
+			// GDI+ reads from the stream for as long as the bitmap lives, so it stays open.
 			var ms = new MemoryStream(Bytes);
-			try
-			{
-				return _bitmap = new Bitmap(ms);
-			}
-			finally
-			{
-				if (ms != null)
-					ms.Dispose();
-			}
-			
+			return _bitmap = new Bitmap(ms);
 		}
 
 		public Image ToImage()
@@ -54,16 +46,9 @@ namespace SynoVel.Providers
 			{
 				return null;
 			}
+			// GDI+ reads from the stream for as long as the image lives, so it stays open.
 			var ms = new MemoryStream(Bytes);
-			try
-			{
-				return _image = Image.FromStream(ms);
-			}
-			finally
-			{
-				if (ms != null)
-					ms.Dispose();
-			}
+			return _image = Image.FromStream(ms);
 		}
 	}
 }
