@@ -216,7 +216,7 @@ namespace Gallera.Utility
         /// </summary>
         static CertificateUtility()
         {
-            CountryDict[PersonalNameKey] = @"中国";
+            CountryDict["CN"] = @"中国";
             ProvinceDict["HN"] = @"河南";
             CityDict["ZZ"] = @"郑州";
         }

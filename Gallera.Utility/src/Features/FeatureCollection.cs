@@ -101,18 +101,16 @@ namespace Gallera.Utility.Features
         /// </summary>
         private RegistryKey OpenRegistryKey()
         {
-            RegistryKey hklmHere = Registry.CurrentUser;
-
-            using (RegistryKey rkSoftware = hklmHere.OpenSubKey(@"Software", true))
+            using (RegistryKey rkSoftware = Registry.CurrentUser.OpenSubKey(@"Software", true))
             {
                 if (rkSoftware == null) return null;
                 _logger.Log(@"已打开Software注册表键");
-                using (RegistryKey rkThridPartyProduct = rkSoftware.OpenSubKey(ProductRegistryKeyString, true) ?? rkSoftware.CreateSubKey(ProductRegistryKeyString, RegistryKeyPermissionCheck.ReadWriteSubTree))
+                using (RegistryKey rkThirdPartyProduct = rkSoftware.OpenSubKey(ProductRegistryKeyString, true) ?? rkSoftware.CreateSubKey(ProductRegistryKeyString, RegistryKeyPermissionCheck.ReadWriteSubTree))
                 {
-                    if (rkThridPartyProduct == null) return null;
+                    if (rkThirdPartyProduct == null) return null;
                     _logger.Log(@"已打开SynoVel注册表键");
 
-                    return rkThridPartyProduct.OpenSubKey(FeaturesRegistryKeyString, true);
+                    return rkThirdPartyProduct.OpenSubKey(FeaturesRegistryKeyString, true);
                 }
             }
         }
