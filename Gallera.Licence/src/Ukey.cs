@@ -64,8 +64,8 @@ namespace Gallera.Licence
 					return false;
 				}
 				StringBuilder outputHwInfo = new StringBuilder(128);
-				int numeOfHwInfo = CardApi.ListHW(outputHwInfo);
-				int returnCode = CardApi.ConnectDevAndBeginTransaction(outputHwInfo, ref ukeyHandle);
+				CardApi.ListHW(outputHwInfo);
+				CardApi.ConnectDevAndBeginTransaction(outputHwInfo, ref ukeyHandle);
 				var SerialIDBytes = new byte[UkeySerialIdLength];
 				int serialIDBytesLength = CardApi.GetSerialID(ukeyHandle, SerialIDBytes);
 				if (serialIDBytesLength == 0)
@@ -168,16 +168,16 @@ namespace Gallera.Licence
 		
 		public void Open()
 		{
-			int ModuleHandle = CardApi.GetDllHmodule();
-			if (ModuleHandle != 0)
+			int errorCode = CardApi.GetDllHmodule();
+			if (errorCode != 0)
 			{
 				//4012:检测到多个UKEY;4013:未检测到UKEY
-				if (ModuleHandle == 4012)
+				if (errorCode == 4012)
 				{
 					KeyErrorMessage = "检测到多个UKEY，请拔去多余的UKEY";
 					ThrowReadError("检测到多个UKEY，请拔去多余的UKEY");
 				}
-				else if (ModuleHandle == 4013)
+				else if (errorCode == 4013)
 				{
 					KeyErrorMessage = "未检测到UKEY";
 					ThrowReadError("未检测到UKEY");
@@ -190,13 +190,13 @@ namespace Gallera.Licence
 			}
 			//获取设备信息并连接设备	
 			StringBuilder outputHwInfo = new StringBuilder(128);
-			int numeOfHwInfo = CardApi.ListHW(outputHwInfo);
-			if (numeOfHwInfo == 0)
+			int numOfHwInfo = CardApi.ListHW(outputHwInfo);
+			if (numOfHwInfo == 0)
 			{
 				KeyErrorMessage = "未检测到UKEY";
 				ThrowReadError("未检测到UKEY");
 			}
-			if (numeOfHwInfo > 1)
+			if (numOfHwInfo > 1)
 			{
 				KeyErrorMessage = "检测到多个UKEY，请拔去多余的UKEY";
 				ThrowReadError("检测到多个UKEY，请拔去多余的UKEY");
@@ -248,9 +248,9 @@ namespace Gallera.Licence
 			try
 			{
 				StringBuilder outputHwInfo = new StringBuilder(128);
-				int numeOfHwInfo = CardApi.Haitai_ListHW(outputHwInfo);
+				CardApi.Haitai_ListHW(outputHwInfo);
 				IntPtr ReaderHandle = IntPtr.Zero;
-				int returnCode = CardApi.Haitai_ConnectDevAndBeginTransaction(outputHwInfo, ref ReaderHandle);
+				CardApi.Haitai_ConnectDevAndBeginTransaction(outputHwInfo, ref ReaderHandle);
 				byte[] SerialIDBytes = new byte[8];
 				if (CardApi.Haitai_GetSerialID(ReaderHandle, SerialIDBytes) == 0)
 				{
@@ -269,8 +269,7 @@ namespace Gallera.Licence
 
 		private void ThrowReadError(string message)
 		{
-			string msg = string.Format("{0}", message);
-			throw new ReadError(msg);
+			throw new ReadError(message);
 		}
 
 		#region ReadKeyContainerName函数
@@ -524,10 +523,10 @@ namespace Gallera.Licence
 			try
 			{
 				StringBuilder outputHwInfo = new StringBuilder(128);
-				int numeOfHwInfo = CardApi.Haitai_ListHW(outputHwInfo);
+				CardApi.Haitai_ListHW(outputHwInfo);
 				IntPtr ReaderHandle = IntPtr.Zero;
-				int returnCode = CardApi.Haitai_ConnectDevAndBeginTransaction(outputHwInfo, ref ReaderHandle);
-				int unknown = CardApi.Haitai_WriteFileToUKey(ReaderHandle, 4, imageData, (uint)imageData.Length);
+				CardApi.Haitai_ConnectDevAndBeginTransaction(outputHwInfo, ref ReaderHandle);
+				CardApi.Haitai_WriteFileToUKey(ReaderHandle, StampPictureFileNum, imageData, (uint)imageData.Length);
 				CardApi.Haitai_DisconnectDevAndRelease(ReaderHandle);
 			}
 			catch (System.Exception e)
@@ -550,10 +549,10 @@ namespace Gallera.Licence
 				try
 				{
 					StringBuilder outputHwInfo = new StringBuilder(128);
-					int numeOfHwInfo = CardApi.Haitai_ListHW(outputHwInfo);
+					CardApi.Haitai_ListHW(outputHwInfo);
 					IntPtr ReaderHandle = IntPtr.Zero;
-					int returnCode = CardApi.Haitai_ConnectDevAndBeginTransaction(outputHwInfo, ref ReaderHandle);
-					int unknown = CardApi.Haitai_WriteFileToUKey(ReaderHandle, 3, buffer, (uint)buffer.Length);
+					CardApi.Haitai_ConnectDevAndBeginTransaction(outputHwInfo, ref ReaderHandle);
+					CardApi.Haitai_WriteFileToUKey(ReaderHandle, UserInfoFileNum, buffer, (uint)buffer.Length);
 					CardApi.Haitai_DisconnectDevAndRelease(ReaderHandle);
 				}
 				catch (System.Exception e)
@@ -574,10 +573,10 @@ namespace Gallera.Licence
 			{
 				byte[] HaiTai_buffer = System.Text.Encoding.UTF8.GetBytes(Haitai_xml);
 				StringBuilder outputHwInfo = new StringBuilder(128);
-				int numeOfHwInfo = CardApi.Haitai_ListHW(outputHwInfo);
+				CardApi.Haitai_ListHW(outputHwInfo);
 				IntPtr ReaderHandle = IntPtr.Zero;
-				int returnCode = CardApi.Haitai_ConnectDevAndBeginTransaction(outputHwInfo, ref ReaderHandle);
-				int unknown = CardApi.Haitai_WriteFileToUKey(ReaderHandle, 5, HaiTai_buffer, (uint)HaiTai_buffer.Length);
+				CardApi.Haitai_ConnectDevAndBeginTransaction(outputHwInfo, ref ReaderHandle);
+				CardApi.Haitai_WriteFileToUKey(ReaderHandle, RegisterInformationXmlFileNum, HaiTai_buffer, (uint)HaiTai_buffer.Length);
 				CardApi.Haitai_DisconnectDevAndRelease(ReaderHandle);
 			}
 			catch (System.Exception e)
