@@ -265,8 +265,7 @@ namespace SynoVel
             //[[System.Int32, mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089]]
             //需要引用System.Int32，在.Net4.0下时是共存的，在Net4.5下时是冲突的。
             //这里做一个替换，在程序内部处理。
-            int indexOf = 0;
-            indexOf = IndexOfz(bytes, Encoding.ASCII.GetBytes("[[System.Int32, mscorlib, Version="));
+            int indexOf = IndexOf(bytes, Encoding.ASCII.GetBytes("[[System.Int32, mscorlib, Version="));
             if (indexOf > 0)
             {
                 bytes[indexOf + 34] = 32;
@@ -275,7 +274,7 @@ namespace SynoVel
 			return bytes ;
         }
 
-        private int IndexOfz(byte[] srcBytes, byte[] searchBytes)
+        private int IndexOf(byte[] srcBytes, byte[] searchBytes)
         {
             if ((srcBytes == null) || (srcBytes.Length == 0))
                 return -1;
@@ -355,21 +354,21 @@ namespace SynoVel
 			//如果是SM2
             if (Certificate.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
             {
-                byte[] tempOut = new byte[32];
+                byte[] zValue = new byte[32];
 
-                CardApi.ComputeSM3_Z(Certificate.RawData, Certificate.RawData.Length, tempOut);
+                CardApi.ComputeSM3_Z(Certificate.RawData, Certificate.RawData.Length, zValue);
 
-                byte[] kl1024Buffer = new byte[MAX_SIGNATURE_LENTH];
+                byte[] buffer = new byte[MAX_SIGNATURE_LENTH];
                 byte[] sm3Hash = new byte[32];
                 
                 int readNum = 0;
 
                 CardApi.SM3_Start();
-                CardApi.SM3_Update(tempOut,32);
+                CardApi.SM3_Update(zValue,32);
 
-                while((readNum=s.Read(kl1024Buffer,0,MAX_SIGNATURE_LENTH))>0)
+                while((readNum=s.Read(buffer,0,MAX_SIGNATURE_LENTH))>0)
                 {
-                    CardApi.SM3_Update(kl1024Buffer, readNum);
+                    CardApi.SM3_Update(buffer, readNum);
                 }
 
                 CardApi.SM3_Finish(sm3Hash);
@@ -477,13 +476,13 @@ namespace SynoVel
             ret = CardApi.ReadCertFromUKey(cardApp, containerName, certBytes,ref certLen);
             if (ret == 0) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
 
-            uint totalLength = 1024;
-            byte[] inputMM = new byte[MAX_SIGNATURE_LENTH];
-            byte[] inputST = new byte[MAX_SIGNATURE_LENTH];
+            uint totalLength = MAX_SIGNATURE_LENTH;
+            byte[] signature = new byte[MAX_SIGNATURE_LENTH];
+            byte[] hash = new byte[MAX_SIGNATURE_LENTH];
 
 
-            uint licenseStatus = 0;
-            ret = CardApi.VerifyUserPincode(cardApp, Gallera.Licence.Ukey.lastUserPinCode, ref licenseStatus);
+            uint retryCount = 0;
+            ret = CardApi.VerifyUserPincode(cardApp, Gallera.Licence.Ukey.lastUserPinCode, ref retryCount);
 
 
             //如果是SM2
@@ -491,16 +490,16 @@ namespace SynoVel
             {
                 byte[] thisByte = ToBytesWithoutSelfSignature();
 
-                ret = CardApi.ComputeSM3(certificate.RawData, certificate.RawData.Length, thisByte, thisByte.Length, inputST);
+                ret = CardApi.ComputeSM3(certificate.RawData, certificate.RawData.Length, thisByte, thisByte.Length, hash);
 
 
                 if (ret == -1) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
-                ret = CardApi.ComputeSM2Signature(cardApp, containerName, inputST, inputMM, ref totalLength);
+                ret = CardApi.ComputeSM2Signature(cardApp, containerName, hash, signature, ref totalLength);
             }
             else
             {
-				inputST = ComputeHash(ToBytesWithoutSelfSignature());
-				ret = CardApi.ComputeRSASignature(cardApp, containerName, inputST, inputMM, ref totalLength);
+				hash = ComputeHash(ToBytesWithoutSelfSignature());
+				ret = CardApi.ComputeRSASignature(cardApp, containerName, hash, signature, ref totalLength);
             }
             if (ret == 0) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
 
@@ -508,7 +507,7 @@ namespace SynoVel
 			SelfSignatureBytes = new byte[totalLength];
             for (int i = 0; i < totalLength; i++)
             {
-                SelfSignatureBytes[i] = inputMM[i];
+                SelfSignatureBytes[i] = signature[i];
             }
 
 
@@ -554,26 +553,26 @@ namespace SynoVel
             ret = CardApi.ReadCertFromUKey(cardApp, containerName, certBytes, ref certLen);
             if (ret == 0) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
 
-            uint licenseStatus = 0;
-            ret = CardApi.VerifyUserPincode(cardApp, Gallera.Licence.Ukey.lastUserPinCode, ref licenseStatus);
+            uint retryCount = 0;
+            ret = CardApi.VerifyUserPincode(cardApp, Gallera.Licence.Ukey.lastUserPinCode, ref retryCount);
             if (ret == 0) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
 
-            uint totalLength = 1024;
-            byte[] inputST = new byte[MAX_SIGNATURE_LENTH];
+            uint totalLength = MAX_SIGNATURE_LENTH;
+            byte[] signature = new byte[MAX_SIGNATURE_LENTH];
             if (certificate.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
             {
-                ret = CardApi.ComputeSM2Signature(cardApp, containerName, hashBytes, inputST,ref totalLength);
+                ret = CardApi.ComputeSM2Signature(cardApp, containerName, hashBytes, signature,ref totalLength);
             }
             else
             {
-                ret = CardApi.ComputeRSASignature(cardApp, containerName, hashBytes, inputST, ref totalLength);
+                ret = CardApi.ComputeRSASignature(cardApp, containerName, hashBytes, signature, ref totalLength);
             }
             if (ret == 0) { CardApi.DisconnectDevAndRelease(cardApp); return false; }
 
             SignatureBytes = new byte[totalLength];
             for (int i = 0; i < totalLength; i++)
             {
-                SignatureBytes[i] = inputST[i];
+                SignatureBytes[i] = signature[i];
             }
 
          

@@ -216,7 +216,7 @@ namespace SynoVel
             stream.Seek(0, SeekOrigin.Begin);
             contentLength = (int)stream.Length;
 
-            long streamSeek = stream.Length - 20;
+            long streamSeek = stream.Length - PdfSignature.TailLength;
 
             if (streamSeek < 0)
             {
@@ -224,13 +224,13 @@ namespace SynoVel
             }
 
             stream.Position = streamSeek;
-            byte[] fixedBuffer = new byte[20];
+            byte[] fixedBuffer = new byte[PdfSignature.TailLength];
             int retrieveBytesLength;
             // The scan stops when a full tail cannot be read, it gives no positive length, or the
             // record would start before position 0.
-            while (stream.Read(fixedBuffer, 0, fixedBuffer.Length) == fixedBuffer.Length && (retrieveBytesLength = PdfSignature.ParseTailBytes(fixedBuffer)) > 0 && 20 + retrieveBytesLength <= stream.Position)
+            while (stream.Read(fixedBuffer, 0, fixedBuffer.Length) == fixedBuffer.Length && (retrieveBytesLength = PdfSignature.ParseTailBytes(fixedBuffer)) > 0 && PdfSignature.TailLength + retrieveBytesLength <= stream.Position)
             {
-                streamSeek = stream.Position - 20 - retrieveBytesLength;
+                streamSeek = stream.Position - PdfSignature.TailLength - retrieveBytesLength;
                 if (streamSeek < 0)
                 {
                     break;
@@ -249,13 +249,13 @@ namespace SynoVel
 
                 // No room remains for another tail before this record, so it is the first one in
                 // the stream.
-                if (stream.Position < (20 + retrieveBytesLength))
+                if (stream.Position < (PdfSignature.TailLength + retrieveBytesLength))
                 {
-                    contentLength = contentLength - (20 + retrieveBytesLength);
+                    contentLength = contentLength - (PdfSignature.TailLength + retrieveBytesLength);
                     break;
                 }
-                stream.Position -= (20 + retrieveBytesLength);
-                contentLength = contentLength - (20 + retrieveBytesLength);
+                stream.Position -= (PdfSignature.TailLength + retrieveBytesLength);
+                contentLength = contentLength - (PdfSignature.TailLength + retrieveBytesLength);
             }
             // Records were collected last-first, and reversing restores the order in which they
             // were written. Records from an earlier call, now reversed at the end, are turned back.
@@ -404,10 +404,10 @@ namespace SynoVel
         {
             long seek = ms.Position;
             byte[] buffer = new byte[DrawMagicString.Length + 4];
-            int magicLength;
-            if (ms.Read(buffer, 0, buffer.Length) == buffer.Length && Encoding.UTF8.GetString(buffer, 0, DrawMagicString.Length) == DrawMagicString && (magicLength = BitConverter.ToInt32(buffer, DrawMagicString.Length)) > 0)
+            int drawStringLength;
+            if (ms.Read(buffer, 0, buffer.Length) == buffer.Length && Encoding.UTF8.GetString(buffer, 0, DrawMagicString.Length) == DrawMagicString && (drawStringLength = BitConverter.ToInt32(buffer, DrawMagicString.Length)) > 0)
             {
-                byte[] drawStringBytes = new byte[magicLength];
+                byte[] drawStringBytes = new byte[drawStringLength];
                 if (ms.Read(drawStringBytes, 0, drawStringBytes.Length) == drawStringBytes.Length)
                 {
                     stack.LoadSignaturesDrawedString(Encoding.UTF8.GetString(drawStringBytes));
@@ -453,8 +453,8 @@ namespace SynoVel
 
 
             byte[] drawStringBytes = Encoding.UTF8.GetBytes(FormatSignaturesDrawedString());
-            byte[] magicLengthBytes = BitConverter.GetBytes(drawStringBytes.Length);
-            pdfStream.Write(magicLengthBytes, 0, magicLengthBytes.Length);
+            byte[] drawStringLengthBytes = BitConverter.GetBytes(drawStringBytes.Length);
+            pdfStream.Write(drawStringLengthBytes, 0, drawStringLengthBytes.Length);
             pdfStream.Write(drawStringBytes, 0, drawStringBytes.Length);
 
             byte[] bytes;
