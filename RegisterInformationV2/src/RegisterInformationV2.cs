@@ -40,13 +40,13 @@ namespace RegisterInformationV2
             xd.XmlResolver = null;
             xd.LoadXml(xml);
             //産品
-            var productsString = xd.GetElementsByTagName("products").GetEnumerator();
-            if (productsString == null)
+            var productsEnumerator = xd.GetElementsByTagName("products").GetEnumerator();
+            if (productsEnumerator == null)
             {
                 throw new Exception("注册信息文件非法");
             }
-            productsString.MoveNext();
-            XmlElement element_products = (XmlElement)productsString.Current;
+            productsEnumerator.MoveNext();
+            XmlElement element_products = (XmlElement)productsEnumerator.Current;
             List<string> products = new List<string>();
             if (element_products != null)
             {
@@ -58,14 +58,14 @@ namespace RegisterInformationV2
                 }
             }
             //Key
-            var keyString = xd.GetElementsByTagName("ukey").GetEnumerator();
-            if (keyString == null)
+            var keyEnumerator = xd.GetElementsByTagName("ukey").GetEnumerator();
+            if (keyEnumerator == null)
             {
                 throw new Exception("注册信息文件非法");
             }
-            keyString.MoveNext();
+            keyEnumerator.MoveNext();
             // Only the first "ukey" element is read. A record without one is rejected below.
-            XmlElement element_key = (XmlElement)keyString.Current;
+            XmlElement element_key = (XmlElement)keyEnumerator.Current;
             if (element_key == null)
             {
                 throw new Exception("注册信息文件非法");
@@ -73,13 +73,13 @@ namespace RegisterInformationV2
             // The serial number is hex text, turned into bytes for SerialID below.
             string serialNumberString = ReadText(element_key, "serialNumber");
             //User
-            var userString = xd.GetElementsByTagName("user").GetEnumerator();
-            if (userString == null)
+            var userEnumerator = xd.GetElementsByTagName("user").GetEnumerator();
+            if (userEnumerator == null)
             {
                 throw new Exception("注册信息文件非法");
             }
-            userString.MoveNext();
-            XmlElement element_user = (XmlElement)userString.Current;
+            userEnumerator.MoveNext();
+            XmlElement element_user = (XmlElement)userEnumerator.Current;
             if (element_user == null)
             {
                 throw new Exception("注册信息文件非法");
